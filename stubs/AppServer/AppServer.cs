@@ -10,9 +10,10 @@ using KBpGappaBD.ServiceReference;
 namespace Stubs
 {
     /// <summary>
-    /// One instance per session. ProgramLogin has to succeed before any other call.
+    /// One instance per session. ProgramLogin has to succeed before any other call. Mono sends the
+    /// text of a thrown FaultException only when exception details are included.
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServer : IKBpGappaWCF
     {
         /// <summary>
