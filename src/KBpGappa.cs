@@ -560,7 +560,11 @@ namespace KBpGappaBD
             this.g_valueA = valueA;
             this.g_valueB = valueB;
 
-            // The previous channel is replaced without being closed.
+            // The previous channel is aborted, since after a lost connection it can't be closed.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<IKBpGappaWCF>(valueA, valueB).Channel;
         }
         private void OnChannelFaulted(Object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using Xunit;
@@ -164,11 +165,13 @@ namespace KBpGappaBD.Tests
             object owner = "";
             int errorCount;
             server.AS_ApplyUpdates("Pedidos", new byte[] { 7 }, 0, out errorCount, ref owner);
+            var oldChannel = (ICommunicationObject)typeof(KBpGappa).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
 
             RestartHost();
             object parameters = DBNull.Value;
             int recsOut;
             Assert.Equal(new byte[] { 7 }, server.AS_GetRecords("Pedidos", -1, out recsOut, 0, "", ref parameters, ref owner));
+            Assert.Equal(CommunicationState.Closed, oldChannel.State);
 
             RestartHost();
             object data_out;
