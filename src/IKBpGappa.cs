@@ -11,7 +11,7 @@ namespace KBpGappaBD
     [ComVisible(true)]
     public interface IKBpGappa
     {        
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         System.DateTime BuscarFechaServidor();

@@ -36,8 +36,8 @@ namespace KBpGappaBD
         /// <summary>
         /// Set by Set_Appserver and reused by InicializaServer to rebuild the channel.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         public KBpGappa()
         {
@@ -543,7 +543,7 @@ namespace KBpGappaBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // Runs through the public ProgramLogin, so a lost connection here returns 0 and does
             // not throw.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -555,17 +555,17 @@ namespace KBpGappaBD
         /// Must be called before any other method, since com stays null until then. The arguments
         /// are saved so a reconnect can reuse them.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_host = host;
+            this.g_port = port;
 
             // The previous channel is aborted, since after a lost connection it can't be closed.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new KactusDiscovery.ServiceWrapper<IKBpGappaWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<IKBpGappaWCF>(host, port).Channel;
         }
         private void OnChannelFaulted(Object sender, EventArgs e)
         {
