@@ -418,9 +418,9 @@ namespace KBpGappaBD
             try
             {                
                 object[] arrprogramaIN = (object[])pArrPrograma;
-                object[] pdataOUT;
-                com.BuscarPathProgramaArreglo(arrprogramaIN, pStParams, pStTipUsua, pStCodUsua, out pdataOUT);
-                pDataOUT = pdataOUT;                
+                object[] arrDataOut;
+                com.BuscarPathProgramaArreglo(arrprogramaIN, pStParams, pStTipUsua, pStCodUsua, out arrDataOut);
+                pDataOUT = arrDataOut;                
             }
             catch (FaultException ex)
             {
