@@ -114,7 +114,7 @@ namespace KBpGappaBD
             object[] data_in;
             // An array is passed as it is; any other single value, including "", is wrapped in a
             // one-element array, because the contract takes object[].
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
                 data_in = (object[])Params;
             else
                 data_in = new object[1] { Params };
